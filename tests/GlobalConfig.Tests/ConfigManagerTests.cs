@@ -64,7 +64,7 @@ namespace GlobalConfig
 
         private static void UpdateMaxID()
         {
-            AppDomain.CurrentDomain.SetData("report", ConfigManager.GetInstance().UpdateMaxID(42).ToString());
+            AppDomain.CurrentDomain.SetData("report", ConfigManager.GetInstance().UpdateMaxID(3000000000).ToString());
         }
 
         [Fact]
@@ -81,7 +81,7 @@ namespace GlobalConfig
             Assert.Equal("True", Run(Change));
             Assert.Equal("True ThreeDay 01:15 True False D:\\SmartV 2 7", Run(Load));
             Assert.Equal("True", Run(UpdateMaxID));
-            Assert.Equal("True ThreeDay 01:15 True False D:\\SmartV 2 42", Run(Load));
+            Assert.Equal("True ThreeDay 01:15 True False D:\\SmartV 2 3000000000", Run(Load));
         }
 
         [Fact]

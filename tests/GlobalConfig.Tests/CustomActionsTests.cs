@@ -60,7 +60,13 @@ namespace GlobalConfig
             var configurations = (object[][])domain.GetData("configurations");
             for (int i = 0; i < configurations.Length; i++)
             {
-                using (var key = Registry.LocalMachine.CreateSubKey(KeyPath + "Config" + i))
+                Registry.LocalMachine.CreateSubKey(KeyPath + "Config" + i).Close();
+            }
+            for (int i = 0; i < configurations.Length; i++)
+            {
+                // The i-th configuration goes to the i-th key in the order the custom action reads them.
+                var name = Registry.LocalMachine.OpenSubKey(KeyPath).GetSubKeyNames()[i];
+                using (var key = Registry.LocalMachine.OpenSubKey(KeyPath + name, true))
                 {
                     for (int j = 0; j < configurations[i].Length; j += 2)
                     {
@@ -83,6 +89,12 @@ namespace GlobalConfig
         public void LeavesOutTheProductsOwnConfiguration()
         {
             Assert.Equal("0", RunCustomAction(Product));
+        }
+
+        [Fact]
+        public void CountsTheConfigurationsAfterTheProductsOwn()
+        {
+            Assert.Equal("2", RunCustomAction(Product, Other, Other));
         }
 
         [Fact]

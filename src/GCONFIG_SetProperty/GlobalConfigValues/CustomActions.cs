@@ -114,7 +114,7 @@ namespace GlobalConfig
                         if (Valkey && valcount == subcount)
                         {                           
                             count--;
-                            break;
+                            Valkey = false;
                         }
                         else
                         {

@@ -119,7 +119,7 @@ namespace GlobalConfig
                     _config.ShutDown = Convert.ToBoolean(root.Element("ShutDown").Value);
                     _config.SmartVPath = root.Element("SmartVPath").Value;
                     _config.V1orV2 = Convert.ToInt32(root.Element("V1orV2").Value);
-                    _config.currentUpdateID = Convert.ToInt32(root.Element("CurrentUpdateID").Value);
+                    _config.currentUpdateID = Convert.ToInt64(root.Element("CurrentUpdateID").Value);
 
                 }
             }
