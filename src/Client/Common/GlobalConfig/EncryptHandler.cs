@@ -30,7 +30,7 @@ namespace GlobalConfig
 
         public static string Encrypt(string password, string cleartext)
         {
-            string key = "LargeV";
+            string iv = "LargeV";
             var rgbKey = new char[8];
             if (password.Length > 8)
             {
@@ -38,11 +38,11 @@ namespace GlobalConfig
             }
             password.CopyTo(0, rgbKey, 0, password.Length);
             var rgbIV = new char[8];
-            if (key.Length > 8)
+            if (iv.Length > 8)
             {
-                key = key.Remove(8);
+                iv = iv.Remove(8);
             }
-            key.CopyTo(0, rgbIV, 0, key.Length);
+            iv.CopyTo(0, rgbIV, 0, iv.Length);
             if (cleartext == null) return string.Empty;
             SymmetricAlgorithm symmetricAlgorithm = new DESCryptoServiceProvider();
             symmetricAlgorithm.Key = System.Text.Encoding.ASCII.GetBytes(rgbKey);
@@ -67,7 +67,7 @@ namespace GlobalConfig
 
         public static string Decrypt(string password, string ciphertext)
         {
-            string key = "LargeV";
+            string iv = "LargeV";
             string result = string.Empty;
             try
             {
@@ -78,11 +78,11 @@ namespace GlobalConfig
                 }
                 password.CopyTo(0, rgbKey, 0, password.Length);
                 var rgbIV = new char[8];
-                if (key.Length > 8)
+                if (iv.Length > 8)
                 {
-                    key = key.Remove(8);
+                    iv = iv.Remove(8);
                 }
-                key.CopyTo(0, rgbIV, 0, key.Length);
+                iv.CopyTo(0, rgbIV, 0, iv.Length);
 
                 if (ciphertext == null)
                 {
