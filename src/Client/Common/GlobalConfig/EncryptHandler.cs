@@ -92,7 +92,7 @@ namespace GlobalConfig
                 symmetricAlgorithm.Key = System.Text.Encoding.ASCII.GetBytes(rgbKey);
                 symmetricAlgorithm.IV = System.Text.Encoding.ASCII.GetBytes(rgbIV);
 
-                MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(ciphertext)); ;
+                MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(ciphertext));
                 CryptoStream cryptoStream = new CryptoStream(memoryStream, symmetricAlgorithm.CreateDecryptor(), CryptoStreamMode.Read);
                 StreamReader streamReader = new StreamReader(cryptoStream);
                 result = streamReader.ReadToEnd();
